@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AchievementManager : MonoBehaviour {
+    public void OpenAchievements () {
+        AchievementService.ShowAchievementsUI();
+    }
+}

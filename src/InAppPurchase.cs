@@ -1,0 +1,3 @@
+public class InAppPurchase {
+    public string id;
+}

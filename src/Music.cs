@@ -1,0 +1,4 @@
+public enum Music {
+    MainMenu,
+    Ingame
+}

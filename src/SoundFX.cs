@@ -1,0 +1,9 @@
+public enum SoundFX {
+    ButtonClick,
+    ButtonBackClick,
+    LevelUp,
+    CameraShutter,
+    NewHighscore,
+    PowerupRoulette,
+    PowerupSelected
+}
