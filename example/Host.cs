@@ -119,7 +119,7 @@ public static class Host {
     }
 
     /// <summary>The components of type T on objects shown under the Canvas, in scene order.</summary>
-    public static IEnumerable<T> Shown<T>() where T : Behaviour {
+    public static IEnumerable<T> Shown<T>() where T : Component {
         return Engine.AllTransforms()
             .Where(t => t.gameObject.activeInHierarchy && IsUnderCanvas(t))
             .Select(t => t.GetComponent<T>()).Where(c => c != null);
@@ -136,12 +136,22 @@ public static class Host {
     /// <summary>What the screen shows, and what the stand-ins reported since the last time.</summary>
     public static string Screen() {
         StringBuilder screen = new StringBuilder();
-        GameObject title = GameObject.Find("Title");
-        if (title != null)
+        Transform canvas = GameObject.Find("Canvas").transform;
+        GameObject title = canvas.Find("Main Menu Mobile/Main Submenu/Title").gameObject;
+        if (title.activeInHierarchy)
             screen.AppendLine("title: tilted " + title.transform.localEulerAngles.z.ToString("0.#") + " degrees" + (LeanTween.isTweening(title) ? ", swinging" : string.Empty));
         screen.AppendLine("buttons: " + string.Join("  ", Shown<Button>().Select(b => "[" + b.name + "]")));
         foreach (TextMeshProUGUI label in Shown<TextMeshProUGUI>().Where(l => l.text.Length > 0))
-            screen.AppendLine(label.name + ": " + label.text.Replace("\n", " | "));
+            screen.AppendLine(label.transform.parent.name + "/" + label.name + ": " + label.text.Replace("\n", " | "));
+        string[] marks = Shown<RectTransform>().Where(t => t.gameObject.GetComponent<Behaviour>() == null && t.childCount == 0)
+            .Select(t => t.parent.name + "/" + t.name + (t.localScale.x != 1 ? " (scale " + t.localScale.x.ToString("0.##") + ")" : string.Empty)).ToArray();
+        if (marks.Length > 0)
+            screen.AppendLine("shown: " + string.Join(", ", marks));
+        foreach (Animation animation in Shown<Animation>())
+            screen.AppendLine(animation.name + ": scale " + animation.transform.localScale.x.ToString("0.##") + (animation.isPlaying ? ", playing" : string.Empty));
+        RectTransform powerupPanel = (RectTransform)canvas.Find("Ingame/Hud/Powerup");
+        if (powerupPanel.gameObject.activeInHierarchy)
+            screen.AppendLine("powerup panel: " + (powerupPanel.anchoredPosition.x < 0 ? "off screen" : "on screen"));
         foreach (TMP_InputField input in Shown<TMP_InputField>())
             screen.AppendLine(input.name + ": [" + input.text + "]");
         UIInventoryScrollView fishList = Shown<UIInventoryScrollView>().FirstOrDefault();
@@ -150,16 +160,14 @@ public static class Host {
         AudioManager audio = Manager.instance.audioManager;
         if (audio.musicSource.isPlaying)
             screen.AppendLine("music: " + audio.musicSource.clip.name + (audio.musicSource.mute ? " (muted)" : string.Empty));
-        string[] sounds = audio.soundFxSources.Where(s => s.isPlaying && !s.mute).Select(s => s.clip.name).ToArray();
-        if (sounds.Length > 0)
-            screen.AppendLine("sounds: " + string.Join(", ", sounds));
         TouchButtonControl touch = Manager.instance.transform.Find("Touch Button Powerup").GetComponent<TouchButtonControl>();
         if (touch.shown)
             screen.AppendLine("touch controls shown, powerup button: " + (touch.button.shownSprite != null ? touch.button.shownSprite.name : "empty"));
         Player player = Manager.instance.gameManager.localPlayer;
         if (player != null)
             screen.AppendLine("you: score " + player.playerDataScript.score + ", level " + player.playerDataScript.level + ", boost " + (int)player.playerScript.boost
-                + ", powerup " + (Powerup)player.playerDataScript.powerup + ", at " + player.playerTransform.position);
+                + ", powerup " + (Powerup)player.playerDataScript.powerup + ", at " + player.playerTransform.position
+                + "; powerup pickups in the world: " + Engine.AllTransforms().Count(t => t.name == "Powerup Pickup"));
         foreach (string report in Engine.reports)
             screen.AppendLine("* " + report);
         quit = Engine.reports.Contains("quit");

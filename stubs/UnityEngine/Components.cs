@@ -45,7 +45,7 @@ namespace UnityEngine {
         public AudioClip(string _name, float _length) { name = _name; length = _length; }
     }
 
-    /// <summary>Plays a clip over game time; there is no sound device.</summary>
+    /// <summary>Plays a clip over game time; there is no sound device, an unmuted start is reported.</summary>
     public class AudioSource : Behaviour {
         public AudioClip clip;
         public float volume = 1;
@@ -54,7 +54,11 @@ namespace UnityEngine {
         private float startTime = float.NegativeInfinity;
 
         public bool isPlaying { get { return clip != null && (loop ? startTime >= 0 : Time.time - startTime < clip.length); } }
-        public void Play() { startTime = Time.time; }
+        public void Play() {
+            startTime = Time.time;
+            if (!mute)
+                Engine.Report("sound: " + clip.name);
+        }
         public void Stop() { startTime = float.NegativeInfinity; }
     }
 }
