@@ -191,11 +191,11 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Removes the players, their UI objects and the pickups.
+    /// Removes the players, their crosshairs and map markers, and the pickups. UIManager gives the
+    /// nametags back to the pool when it shows the main menu.
     /// </summary>
     public void ClearEnvironment () {
         foreach (Player player in players) {
-            Manager.instance.poolManager.ReturnUIPlayerName(player.nametag.gameObject);
             if (player.crosshair != null)
                 Destroy(player.crosshair.gameObject);
             if (player != localPlayer)

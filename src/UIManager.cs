@@ -1495,6 +1495,7 @@ public class UIManager : MonoBehaviour {
 
     public void ShowMainMenu () {
         ingame.SetActive(false);
+        ClearPlayerNames();
         mainSubMenu.SetActive(true);
         selectfishSubMenu.SetActive(false);
         mainMenu.SetActive(true);
