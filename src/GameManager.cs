@@ -125,6 +125,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void RespawnPlayer () {
         PlayerDataScript playerData = localPlayer.playerDataScript;
+        localPlayer.playerScript.StopAllCoroutines(); //a death still playing ends here
         playerData.state = 1;
         playerData.score = 0;
         playerData.level = 1;
