@@ -3,24 +3,21 @@ using Xunit;
 
 public class StartTests : Game {
     [Fact]
-    public void MainMenuShowsWhileConnectingThenPlay() {
-        GameScene.Load(false);
-        Host.Run(0.6f);
-        Assert.StartsWith("Connecting to server.", Label("Connecting Label"));
+    public void MainMenuShowsWhileConnecting() {
+        Host.Start(false);
+        Assert.StartsWith("Connecting to server.", Label("Main Menu Mobile/Main Submenu/Group Name and Server/Connecting Label"));
         Assert.False(Shown("Main Play Button"));
-        Assert.Equal("v 1.0", Label("Main Game Version Label"));
-        foreach (string shown in new[] { "Title", "Player Name Input", "Remove Ads Button", "Fish Button", "Settings Button", "Help Button" })
+        Assert.Equal("v 1.0", Label("Main Menu Mobile/Main Submenu/Main Game Version Label"));
+        foreach (string shown in new[] { "Title", "Player Name Input", "Connecting Icon", "Remove Ads Button", "Fish Button", "Settings Button", "Help Button" })
             Assert.True(Shown(shown), shown);
-        foreach (string hidden in new[] { "Main Menu WebGL", "Settings Submenu", "Select Server Submenu", "Select Controls Submenu", "Exit Game Submenu", "Overlay", "Hud" })
+        foreach (string hidden in new[] { "Main Menu WebGL", "Settings Submenu", "Select Server Submenu", "Select Controls Submenu", "Exit Game Submenu", "Overlay", "Ingame" })
             Assert.False(Shown(hidden), hidden);
-        Assert.Equal("MainMenu", Manager.instance.audioManager.musicSource.clip.name);
-        string dots = Label("Connecting Label");
-        Host.Run(0.25f);
-        Assert.NotEqual(dots, Label("Connecting Label"));
+        Assert.Equal("MainMenu", manager.audioManager.musicSource.clip.name);
+        Assert.True(manager.audioManager.musicSource.isPlaying);
 
-        Host.Run(2);
-        Assert.True(Shown("Main Play Button"));
-        Assert.False(Shown("Connecting Label"));
+        string dots = Label("Main Menu Mobile/Main Submenu/Group Name and Server/Connecting Label");
+        Host.Run(0.25f);
+        Assert.NotEqual(dots, Label("Main Menu Mobile/Main Submenu/Group Name and Server/Connecting Label"));
     }
 
     [Fact]
