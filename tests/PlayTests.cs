@@ -74,10 +74,11 @@ public class PlayTests : Game {
         Assert.Equal(100, Rect(Hud + "Boost/Bar").sizeDelta.x, 1);
 
         Vector3 position = Local.playerTransform.position;
-        Vector2 nametag = Local.nametag.anchoredPosition;
+        Vector2 nametag = Local.nametag.anchoredPosition, crosshair = Local.crosshair.anchoredPosition;
         Host.Run(1);
         Assert.NotEqual(position, Local.playerTransform.position);
         Assert.NotEqual(nametag, Local.nametag.anchoredPosition);
+        Assert.NotEqual(crosshair, Local.crosshair.anchoredPosition);
         Vector3 below = Local.playerTransform.position - new Vector3(0, 0.5f);
         Assert.Equal((Vector2)manager.uiManager.GetScreenPosition(below), Local.nametag.anchoredPosition);
         Vector2 bottomLeft = manager.gameManager.GetWorldBorderBottomLeft(), topRight = manager.gameManager.GetWorldBorderTopRight();

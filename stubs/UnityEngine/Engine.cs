@@ -189,7 +189,6 @@ namespace UnityEngine {
         public static float Cos(float _value) { return (float)Math.Cos(_value); }
         public static float Sin(float _value) { return (float)Math.Sin(_value); }
         public static float Min(float _a, float _b) { return Math.Min(_a, _b); }
-        public static float Max(float _a, float _b) { return Math.Max(_a, _b); }
     }
 
     public class WaitForSeconds {

@@ -190,7 +190,6 @@ namespace UnityEngine {
         public override Transform transform { get { return this; } }
         public Transform parent { get { return parentTransform; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int _index) { return children[_index]; }
         public Quaternion localRotation { get { return new Quaternion(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
 
         /// <summary>World position; the parents' positions and scales apply, rotations are left out.</summary>
