@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using InControl;
@@ -15,6 +16,7 @@ public static class Host {
     public static bool quit;
 
     public static void Main(string[] _args) {
+        PlayerPrefs.Open(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FishGame", "PlayerPrefs.json"));
         Start(Array.IndexOf(_args, "--local") >= 0);
         Console.WriteLine(Screen());
         string line;

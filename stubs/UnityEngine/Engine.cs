@@ -3,7 +3,9 @@
 // for, and what would leave the device (a URL, quitting) is reported to the host.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine {
     public static class Engine {
@@ -163,12 +165,28 @@ namespace UnityEngine {
         public static int height = 720;
     }
 
-    /// <summary>The device's saved preferences, kept in memory.</summary>
+    /// <summary>The device's saved preferences, kept in memory, or in a file once the program's start opens one.</summary>
     public static class PlayerPrefs {
         private static Dictionary<string, object> values = new Dictionary<string, object>();
+        private static string file;
 
-        public static void SetInt(string _key, int _value) { values[_key] = _value; }
-        public static void SetString(string _key, string _value) { values[_key] = _value; }
+        /// <summary>Keeps the values in _file from now on, starting with those it holds.</summary>
+        public static void Open(string _file) {
+            file = _file;
+            if (File.Exists(file))
+                foreach (KeyValuePair<string, JsonElement> pair in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)))
+                    values[pair.Key] = pair.Value.ValueKind == JsonValueKind.Number ? pair.Value.GetInt32() : pair.Value.GetString();
+        }
+
+        private static void Save() {
+            if (file == null)
+                return;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, JsonSerializer.Serialize(values));
+        }
+
+        public static void SetInt(string _key, int _value) { values[_key] = _value; Save(); }
+        public static void SetString(string _key, string _value) { values[_key] = _value; Save(); }
         public static int GetInt(string _key, int _default = 0) { return values.ContainsKey(_key) ? (int)values[_key] : _default; }
         public static string GetString(string _key, string _default = "") { return values.ContainsKey(_key) ? (string)values[_key] : _default; }
         public static bool HasKey(string _key) { return values.ContainsKey(_key); }
