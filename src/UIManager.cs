@@ -517,7 +517,7 @@ public class UIManager : MonoBehaviour {
     /// Hardware back closes the top-most open screen. Submenus are checked first, then the quit
     /// dialog on the main menu, then the in-game menu and game-over screen. While playing with
     /// nothing open, it opens the in-game menu. The order matters because several of these can be
-    /// active together.
+    /// active together. The first-time control chooser, which has no back button, stays open.
     /// </summary>
     void OnHardwareBackButtonClicked () {
         if (selectfishSubMenu.activeSelf)
@@ -528,7 +528,7 @@ public class UIManager : MonoBehaviour {
             OnButtonSettingsBackClicked();
         else if (selectServerSubMenu.activeSelf)
             OnButtonSelectServerBackClicked();
-        else if (selectControlMethodSubMenu.activeSelf)
+        else if (selectControlMethodSubMenu.activeSelf && !selectingControlMethodForFirstTime)
             OnButtonSelectControlMethodBackClicked();
         else if (mainMenu.activeSelf && mainSubMenu.activeSelf) {
             // A second back press on the main menu closes the quit dialog instead of quitting.
@@ -550,10 +550,10 @@ public class UIManager : MonoBehaviour {
     /// <summary>
     /// The name is only marked as changed when it differs from the last stored value. All three
     /// name inputs are mirrored so they show the same text. Setting input text here does not
-    /// re-fire onEndEdit.
+    /// re-fire onEndEdit. A pending change stays marked until UpdateNickname applies it.
     /// </summary>
     void PlayerNameChanged(string _name) {
-        if (_name != playerNickName) {
+        if (_name != playerNickName || playerNickNameChanged) {
             playerNickNameChanged = true;
         }
         else {
@@ -593,8 +593,11 @@ public class UIManager : MonoBehaviour {
     void IngameMenuOpenClicked () {
         // Acts as a toggle: a second press closes the menu without applying name changes, unlike
         // the close button.
-        if (ingameMenu.gameObject.activeSelf)
+        if (ingameMenu.gameObject.activeSelf) {
             ingameMenu.gameObject.SetActive(false);
+            if (Manager.instance.dataManager.settingsControlMethod == 2)
+                Manager.instance.inputsManager.SetVirtualTouchControls(true);
+        }
         else {
             ingameMenu.gameObject.SetActive(true);
             // With control method 2, the virtual touch controls are hidden while the menu is open

@@ -123,16 +123,19 @@ public class PlayTests : Game {
 
     [Fact]
     public void IngameMenuOpensClosesAndAppliesTheName() {
-        StartGame(true);
-        Do("click Menu Button");
+        PlayerPrefs.SetInt("settingsControlMethod", 2);
+        Host.Start(true);
+        Do("click Main Play Button", "click Menu Button");
         Assert.True(Shown("Ingame Menu Mobile"));
+        Assert.False(TouchManager.ControlsEnabled);
         Do("click Menu Button");
         Assert.False(Shown("Ingame Menu Mobile"));
+        Assert.True(TouchManager.ControlsEnabled);
         Do("back");
         Assert.True(Shown("Ingame Menu Mobile"));
         Do("back");
         Assert.False(Shown("Ingame Menu Mobile"));
-        Do("click Menu Button", "type Player Name Input Bob", "click Close Button");
+        Do("click Menu Button", "type Player Name Input Bob", "type Player Name Input Bob", "click Close Button");
         Assert.False(Shown("Ingame Menu Mobile"));
         Assert.Equal("Bob", Local.nametag.GetComponent<TextMeshProUGUI>().text);
     }
