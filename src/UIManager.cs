@@ -801,9 +801,8 @@ public class UIManager : MonoBehaviour {
                         if (player.crosshair != null) {
                             // The crosshair is placed at the beam origin plus the beam length
                             // along the fish heading. The heading is rot - 90 degrees, converted
-                            // with 0.017453292 (pi/180) radians per degree, so rot 90 points along
-                            // +x.
-                            player.crosshair.anchoredPosition = GetScreenPosition(player.playerScript.playerFXLaserScript.beam.transform.position + player.playerScript.playerFXLaserScript.GetBeamSize() * new Vector3(Mathf.Cos((player.playerDataScript.rot - 90) * 0.017453292f), Mathf.Sin((player.playerDataScript.rot - 90) * 0.017453292f)));
+                            // to radians, so rot 90 points along +x.
+                            player.crosshair.anchoredPosition = GetScreenPosition(player.playerScript.playerFXLaserScript.beam.transform.position + player.playerScript.playerFXLaserScript.GetBeamSize() * new Vector3(Mathf.Cos((player.playerDataScript.rot - 90) * Mathf.Deg2Rad), Mathf.Sin((player.playerDataScript.rot - 90) * Mathf.Deg2Rad)));
                         }
                     }
                 }
@@ -848,7 +847,7 @@ public class UIManager : MonoBehaviour {
         mainReconnectButton.SetActive(false);
         mainPlayButton.transform.localScale = new Vector2(0.75f, 0.75f);
         mainPlayButton.SetActive(true);
-        LeanTween.scale(mainPlayButton, new Vector3(1.0f, 1.0f, 1.0f), 0.375f).setEase(LeanTweenType.easeOutBack);
+        LeanTween.scale(mainPlayButton, Vector3.one, 0.375f).setEase(LeanTweenType.easeOutBack);
     }
 
     /// <summary>
@@ -964,7 +963,7 @@ public class UIManager : MonoBehaviour {
         mainConnectingToServerLabel.text = "Connecting to server.";
         mainConnectingToServerLabel.gameObject.SetActive(true);
         mainConnectingToServerIcon.SetActive(true);
-        LeanTween.rotateAroundLocal(mainConnectingToServerIcon, new Vector3(0.0f, 0.0f, 1.0f), -360.0f, 1.0f).setRepeat(-1);
+        LeanTween.rotateAroundLocal(mainConnectingToServerIcon, Vector3.forward, -360.0f, 1.0f).setRepeat(-1);
 
         while (!connectedToServer) {
             yield return new WaitForSeconds(0.25f);
@@ -1220,7 +1219,7 @@ public class UIManager : MonoBehaviour {
                         gridButton.transform.SetSiblingIndex(i);
                         gridButton.transform.localPosition = Vector3.zero;
                         gridButton.transform.localRotation = Quaternion.identity;
-                        gridButton.transform.localScale = new Vector3(1, 1, 1);
+                        gridButton.transform.localScale = Vector3.one;
 
                         newFish.transform.SetParent(gridButton.transform);
                         newFish.transform.localPosition = Vector3.zero;
@@ -1336,7 +1335,7 @@ public class UIManager : MonoBehaviour {
     /// objects hidden. The chosen one is rewound so it plays from the start.
     /// </summary>
     public void OnButtonSelectControlMethod1Clicked () {
-        rectTransformControlMethod1.localScale = new Vector2(1,1);
+        rectTransformControlMethod1.localScale = Vector2.one;
         rectTransformControlMethod2.localScale = new Vector2(0.75f, 0.75f);
 
         //Stop control animation 2
@@ -1361,7 +1360,7 @@ public class UIManager : MonoBehaviour {
     }
 
     public void OnButtonSelectControlMethod2Clicked() {
-        rectTransformControlMethod2.localScale = new Vector2(1, 1);
+        rectTransformControlMethod2.localScale = Vector2.one;
         rectTransformControlMethod1.localScale = new Vector2(0.75f, 0.75f);
 
         //Stop control animation 1
@@ -1543,7 +1542,7 @@ public class UIManager : MonoBehaviour {
         //Tweening
         ingameGameOverMenuContent.transform.localScale = new Vector2(0.75f, 0.75f);
         ingameGameOverMenu.gameObject.SetActive(true);
-        LeanTween.scale(ingameGameOverMenuContent, new Vector3(1.0f, 1.0f, 1.0f), 0.375f).setEase(LeanTweenType.easeOutBack);
+        LeanTween.scale(ingameGameOverMenuContent, Vector3.one, 0.375f).setEase(LeanTweenType.easeOutBack);
 
         if (Manager.instance.dataManager.settingsControlMethod == 2) {
             touchButtonControlPowerup.button.IdleSprite = touchButtonControlPowerup.button.BusySprite = null; //hide virtual touch powerup button
@@ -1840,7 +1839,7 @@ public class UIManager : MonoBehaviour {
             LeanTween.cancel(overlayLoadingIcon);
         if (_showLoading) {
             overlayLoadingIcon.SetActive(true);
-            LeanTween.rotateAroundLocal(overlayLoadingIcon, new Vector3(0.0f, 0.0f, 1.0f), -360.0f, 1.0f).setRepeat(-1);
+            LeanTween.rotateAroundLocal(overlayLoadingIcon, Vector3.forward, -360.0f, 1.0f).setRepeat(-1);
         }
         else
             overlayLoadingIcon.SetActive(false);

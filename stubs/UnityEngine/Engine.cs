@@ -203,6 +203,7 @@ namespace UnityEngine {
 
     public static class Mathf {
         public const float PI = (float)Math.PI;
+        public const float Deg2Rad = PI / 180;
         public static float Clamp(float _value, float _min, float _max) { return _value < _min ? _min : (_value > _max ? _max : _value); }
         public static float Cos(float _value) { return (float)Math.Cos(_value); }
         public static float Sin(float _value) { return (float)Math.Sin(_value); }

@@ -15,6 +15,7 @@ namespace UnityEngine {
         public Vector3(float _x, float _y, float _z = 0) { x = _x; y = _y; z = _z; }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
+        public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
         public static Vector3 operator +(Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
         public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
         public static Vector3 operator *(float _f, Vector3 _v) { return new Vector3(_f * _v.x, _f * _v.y, _f * _v.z); }
