@@ -1001,16 +1001,12 @@ public class UIManager : MonoBehaviour {
                 // The array holds one slot per player. Slots left null when playerDataScript is
                 // missing would make the comparer throw, so every slot is expected to be filled.
                 PlayerScore[] playerScores = new PlayerScore[totalPlayers];
-                int score = 0;
-                string name = String.Empty;
 
                 for (int i = 0; i < totalPlayers; i++) {
                     PlayerDataScript player = Manager.instance.gameManager.players[i].playerDataScript;
                     if (player != null) {
                         if (player.state == 1 || player.state == 3) {
-                            name = player.nickname;
-                            score = player.score;
-                            playerScores[i] = new PlayerScore(score, name); //Only use players that can be attacked or are being animated by their own death ex. playing a firework
+                            playerScores[i] = new PlayerScore(player.score, player.nickname); //Only use players that can be attacked or are being animated by their own death ex. playing a firework
                         }
                         else {
                             // Players who cannot be ranked get a unique negative score (-10, -11,
@@ -1104,9 +1100,8 @@ public class UIManager : MonoBehaviour {
 
 
         //Analytics
-        string selectedServer = Manager.instance.networkingManager.GetServerRegion();
         Dictionary<string, string> parameters = new Dictionary<string, string>();
-        parameters["Server"] = selectedServer;
+        parameters["Server"] = Manager.instance.networkingManager.GetServerRegion();
         Manager.instance.analyticsManager.LogEvent("MainMenu-Play-Clicked", parameters);
 
         Manager.instance.audioManager.PlaySoundFx(SoundFX.ButtonClick);
@@ -1482,8 +1477,7 @@ public class UIManager : MonoBehaviour {
     /// and change the hierarchy during enumeration.
     /// </summary>
     void ClearPlayerNames () {
-        int totalNameGroups = ingamePlayerNameGroup.childCount;
-        if (totalNameGroups > 0) {
+        if (ingamePlayerNameGroup.childCount > 0) {
             List<Transform> childList = new List<Transform>(ingamePlayerNameGroup.childCount);
             foreach (Transform child in ingamePlayerNameGroup) {
                 childList.Add(child);
@@ -1526,8 +1520,7 @@ public class UIManager : MonoBehaviour {
             animatingPowerup = false;
         }
 
-        int playerScore = Manager.instance.gameManager.playerScore;
-        ingameGameOverScoreLabel.text = playerScore.ToString();
+        ingameGameOverScoreLabel.text = Manager.instance.gameManager.playerScore.ToString();
         if (Manager.instance.gameManager.newHighscore) {
             ingameGameOverBestLabel.text = "New highscore!";
             Manager.instance.audioManager.PlaySoundFx(SoundFX.NewHighscore);
