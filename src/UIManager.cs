@@ -105,8 +105,8 @@ public class UIManager : MonoBehaviour {
     private List<GameObject> animationControlMethod2Objects;
     private int selectedControlMethod = 1;
 
-    //Sub menu, Select Control Method
-    [Header("Sub menu, Select Control Method")]
+    //Sub menu, Exit Game
+    [Header("Sub menu, Exit Game")]
     private GameObject exitGameSubMenu;
 
     //Overlay
