@@ -46,7 +46,7 @@ public class PlayerScript : MonoBehaviour {
         boost = Mathf.Min(100, boost + boostRechargePerSecond * Time.deltaTime);
 
         //Swim along the heading; turn around at the world's border
-        float heading = (playerDataScript.rot - 90) * Mathf.PI / 180;
+        float heading = (playerDataScript.rot - 90) * Mathf.Deg2Rad;
         Vector3 position = transform.position + new Vector3(Mathf.Cos(heading), Mathf.Sin(heading)) * (speed * Time.deltaTime);
         Vector2 bottomLeft = Manager.instance.gameManager.GetWorldBorderBottomLeft();
         Vector2 topRight = Manager.instance.gameManager.GetWorldBorderTopRight();
